@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class ExtraObject : MonoBehaviour {
+
+    public int milestoneScore;
+    public GameObject extraObj;
+
+    public int probability;
+
+    private void OnEnable()
+    {
+        // Bonus only appears from the milestone score on, and only when the difficulty level cast
+        // to int is 0.
+        if (Score.score >= milestoneScore && (int)DifficultyLevel.curLevel == 0)
+        {
+            int x = UnityEngine.Random.Range(0, 100);
+            // Range(0,100) gives 0..99, so probability is a percent; 0 never shows, 100 always.
+            if(x >= 0 && x < probability)
+            {
+                extraObj.SetActive(true);
+            }
+            else
+            {
+                extraObj.SetActive(false);
+            }
+        }
+        else
+        {
+            extraObj.SetActive(false);
+        }
+    }
+
+}
