@@ -70,6 +70,8 @@ public class Coins : MonoBehaviour
 
     public void AddCoin(int amount)
     {
+        // Doubled while the double-coin time from a rewarded video runs.
+        amount = stopDoubleTime > System.DateTime.Now ? amount * 2 : amount;
         // The balance and the session total grow by a hundred per unit, so AddCoin(2) adds 200.
         coinAmount = coinAmount + (amount * 100);
         sessionsCoins += amount * 100;

@@ -361,7 +361,8 @@ public class GameManager : MonoBehaviour
 
 	void EnableUnlockScreen()
 	{
-
+		// The unlock screen has its own music; leaving it fades back to Default.
+		musicTransition.StartCoroutine(musicTransition.FadeMusic(MusicStates.States.UnlockSequence));
 		unlockBall.InitialiseUnlockScreen();
 		ActivateCanvasGroup(unlockBallGroup);
 		sequenceBall.SetActive(true);

@@ -45,6 +45,8 @@ public class HeyZapManager : MonoBehaviour
         if (instance == null)
         {
             instance = this;
+            // The loader is assigned on GameManager, so this hidden field takes it from there.
+            loader = FindObjectOfType<GameManager>().loader;
         }
         else
         {

@@ -182,6 +182,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
         if (String.Equals(args.purchasedProduct.definition.id, removeAdsID, StringComparison.Ordinal))
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            // Stored for later launches; "off_ads" greys the button and plays the coin sound now.
+            PlayerPrefs.SetInt("AdsOff", 1);
+            PlayerSettings.noAds = true;
+            EventManager.TriggerEvent("off_ads", null);
         }
         // Or ... an unknown product has been purchased by this user. Fill in additional products here....
         else
