@@ -78,7 +78,7 @@ public static class Commands
         IEnumerable<string> buttons = active
             .Where(o => (o.GetComponent<Button>() != null || o.GetComponent<UnityEngine.EventSystems.EventTrigger>() != null)
                 && o.transform is RectTransform && Visible(o.transform) && Host.Refusal(o) == null)
-            .Select(o => o.name);
+            .Select(o => o.GetComponent<Image>()?.sprite is Sprite sprite && sprite.name != o.name ? o.name + " [" + sprite.name + "]" : o.name);
         text.AppendLine("buttons: " + string.Join(", ", buttons));
         if (MenuStates.curMenuState == MenuStates.States.Game && scene.player.activeInHierarchy)
         {

@@ -29,4 +29,26 @@ public static class TestScene
     }
 
     public static void Click(string name) => Assert.Null(Host.Click(name));
+
+    /// <summary>
+    /// Drags the ball toward a world x, as the player would: from the ball's screen x past the
+    /// target's, since the ball trails the finger.
+    /// </summary>
+    public static void SteerTo(Scene scene, float x)
+    {
+        Vector3 ball = scene.player.transform.position;
+        float from = scene.camera.WorldToScreenPoint(ball).x;
+        float to = scene.camera.WorldToScreenPoint(new Vector3(x, ball.y, ball.z)).x;
+        Commands.Drag(from, to + (to - from) * 0.35f, 0.25f);
+    }
+
+    /// <summary>
+    /// Plays from the menu into a run, until the ball has rolled in.
+    /// </summary>
+    public static void Play(Scene scene)
+    {
+        Click("Play");
+        Host.Run(3f);
+        Assert.Equal(MenuStates.States.Game, MenuStates.curMenuState);
+    }
 }
