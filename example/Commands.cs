@@ -72,6 +72,8 @@ public static class Commands
         foreach (GameObject o in active)
         {
             string shown = o.GetComponent<Text>()?.text ?? o.GetComponent<TMPro.TMP_Text>()?.text;
+            if (o.GetComponent<Slider>() is Slider slider)
+                shown = slider.value.ToString("0", CultureInfo.InvariantCulture) + " / " + slider.maxValue.ToString("0", CultureInfo.InvariantCulture);
             if (!string.IsNullOrEmpty(shown) && Visible(o.transform))
                 text.AppendLine("  " + o.name + ": " + shown.Replace("\n", " "));
         }

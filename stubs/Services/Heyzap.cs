@@ -1,6 +1,7 @@
 // Stand-in for the Heyzap ad network SDK (interstitials and rewarded videos).
 // It is a stand-in: no network, nothing drawn. Fetch makes a tag's ad available at once and
-// ShowWithOptions reports show/hide to the listener synchronously. Each request prints one line.
+// ShowWithOptions reports show/hide to the listener synchronously, with the app paused and resumed
+// (OnApplicationPause) in between as a full-screen ad does on a device. Each request prints one line.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -64,6 +65,9 @@ namespace Heyzap
             shown.Add(tag);
             Debug.Log("[ads] interstitial shown: " + tag);
             listener?.Invoke("show", tag);
+            // A full-screen ad sends the app to the background and back.
+            UnityEngine.Engine.Broadcast("OnApplicationPause", true);
+            UnityEngine.Engine.Broadcast("OnApplicationPause", false);
             listener?.Invoke("hide", tag);
         }
     }
@@ -108,6 +112,8 @@ namespace Heyzap
             Debug.Log("[ads] rewarded video shown: " + tag);
             listener?.Invoke("show", tag);
             listener?.Invoke("incentivized_result_complete", tag);
+            UnityEngine.Engine.Broadcast("OnApplicationPause", true);
+            UnityEngine.Engine.Broadcast("OnApplicationPause", false);
             listener?.Invoke("hide", tag);
         }
     }
