@@ -82,6 +82,9 @@ public static class Commands
                 && o.transform is RectTransform && Visible(o.transform) && Host.Refusal(o) == null)
             .Select(o => o.GetComponent<Image>()?.sprite is Sprite sprite && sprite.name != o.name ? o.name + " [" + sprite.name + "]" : o.name);
         text.AppendLine("buttons: " + string.Join(", ", buttons));
+        foreach (Renderer ball in new[] { scene.unlockBall.previewBall, scene.unlockBall.sequenceBall })
+            if (ball.gameObject.activeInHierarchy)
+                text.AppendLine(ball.name + ": " + ball.material.name);
         if (MenuStates.curMenuState == MenuStates.States.Game && scene.player.activeInHierarchy)
         {
             Vector3 ball = scene.player.transform.position;

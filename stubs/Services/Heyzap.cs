@@ -26,45 +26,49 @@ namespace Heyzap
     {
     }
 
-    public static class HZInterstitialAd
+    /// <summary>
+    /// One kind of ad: the tags fetched and shown, and the listener told of each step.
+    /// </summary>
+    internal class AdUnit
     {
-        public delegate void AdDisplayListener(string adState, string adTag);
+        readonly string kind;
+        readonly HashSet<string> available = new HashSet<string>();
+        internal readonly List<string> shown = new List<string>();
+        internal System.Action<string, string> listener;
 
-        /// <summary>Each tag shown, in order (test side).</summary>
-        public static List<string> shown = new List<string>();
-
-        private static readonly HashSet<string> available = new HashSet<string>();
-        private static AdDisplayListener listener;
-
-        public static void SetDisplayListener(AdDisplayListener displayListener)
+        internal AdUnit(string kind)
         {
-            listener = displayListener;
+            this.kind = kind;
         }
 
-        public static void Fetch(string tag)
+        internal void Fetch(string tag)
         {
             available.Add(tag);
-            Debug.Log("[ads] interstitial fetched: " + tag);
+            Debug.Log("[ads] " + kind + " fetched: " + tag);
             listener?.Invoke("available", tag);
         }
 
-        public static bool IsAvailable(string tag)
+        internal bool IsAvailable(string tag)
         {
             return available.Contains(tag);
         }
 
-        public static void ShowWithOptions(HZShowOptions options)
+        /// <summary>
+        /// An available ad is used up: show, the result if any, hide. Otherwise it failed.
+        /// </summary>
+        internal void Show(string tag, string result)
         {
-            string tag = options?.Tag;
             if (!available.Remove(tag))
             {
-                Debug.Log("[ads] interstitial failed: " + tag + " (not loaded)");
+                Debug.Log("[ads] " + kind + " failed: " + tag + " (not loaded)");
                 listener?.Invoke("failed", tag);
                 return;
             }
             shown.Add(tag);
-            Debug.Log("[ads] interstitial shown: " + tag);
+            Debug.Log("[ads] " + kind + " shown: " + tag);
             listener?.Invoke("show", tag);
+            if (result != null)
+                listener?.Invoke(result, tag);
             // A full-screen ad sends the app to the background and back.
             UnityEngine.Engine.Broadcast("OnApplicationPause", true);
             UnityEngine.Engine.Broadcast("OnApplicationPause", false);
@@ -72,49 +76,33 @@ namespace Heyzap
         }
     }
 
+    public static class HZInterstitialAd
+    {
+        public delegate void AdDisplayListener(string adState, string adTag);
+
+        static readonly AdUnit unit = new AdUnit("interstitial");
+
+        /// <summary>Each tag shown, in order (test side).</summary>
+        public static List<string> shown => unit.shown;
+
+        public static void SetDisplayListener(AdDisplayListener displayListener) => unit.listener = displayListener == null ? null : displayListener.Invoke;
+        public static void Fetch(string tag) => unit.Fetch(tag);
+        public static bool IsAvailable(string tag) => unit.IsAvailable(tag);
+        public static void ShowWithOptions(HZShowOptions options) => unit.Show(options?.Tag, null);
+    }
+
     public static class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string adState, string adTag);
 
+        static readonly AdUnit unit = new AdUnit("rewarded video");
+
         /// <summary>Each tag shown, in order (test side).</summary>
-        public static List<string> shown = new List<string>();
+        public static List<string> shown => unit.shown;
 
-        private static readonly HashSet<string> available = new HashSet<string>();
-        private static AdDisplayListener listener;
-
-        public static void SetDisplayListener(AdDisplayListener displayListener)
-        {
-            listener = displayListener;
-        }
-
-        public static void Fetch(string tag)
-        {
-            available.Add(tag);
-            Debug.Log("[ads] rewarded video fetched: " + tag);
-            listener?.Invoke("available", tag);
-        }
-
-        public static bool IsAvailable(string tag)
-        {
-            return available.Contains(tag);
-        }
-
-        public static void ShowWithOptions(HZIncentivizedShowOptions options)
-        {
-            string tag = options?.Tag;
-            if (!available.Remove(tag))
-            {
-                Debug.Log("[ads] rewarded video failed: " + tag + " (not loaded)");
-                listener?.Invoke("failed", tag);
-                return;
-            }
-            shown.Add(tag);
-            Debug.Log("[ads] rewarded video shown: " + tag);
-            listener?.Invoke("show", tag);
-            listener?.Invoke("incentivized_result_complete", tag);
-            UnityEngine.Engine.Broadcast("OnApplicationPause", true);
-            UnityEngine.Engine.Broadcast("OnApplicationPause", false);
-            listener?.Invoke("hide", tag);
-        }
+        public static void SetDisplayListener(AdDisplayListener displayListener) => unit.listener = displayListener == null ? null : displayListener.Invoke;
+        public static void Fetch(string tag) => unit.Fetch(tag);
+        public static bool IsAvailable(string tag) => unit.IsAvailable(tag);
+        public static void ShowWithOptions(HZIncentivizedShowOptions options) => unit.Show(options?.Tag, "incentivized_result_complete");
     }
 }
