@@ -5,18 +5,13 @@ public static class HapticPlugin
     public enum Type
     {
         Light,
-        Medium,
-        Heavy,
         Selection,
         SelectionChange,
-        Success,
-        Warning,
-        Failure
+        Warning
     }
 
-    /// <summary>Last feedback played and how many were played (test side).</summary>
+    /// <summary>Last feedback played (test side).</summary>
     public static Type? lastPlayed;
-    public static int playCount;
 
     public static bool IsHapticAvailable()
     {
@@ -26,6 +21,5 @@ public static class HapticPlugin
     public static void Play(Type type)
     {
         lastPlayed = type;
-        playCount++;
     }
 }

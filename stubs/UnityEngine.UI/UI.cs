@@ -16,7 +16,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class Text : MaskableGraphic
@@ -40,10 +39,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float val, min = 0f, max = 1f;
+        float val, max = 1f;
 
-        public float minValue { get => min; set { min = value; val = Mathf.Clamp(val, min, max); } }
-        public float maxValue { get => max; set { max = value; val = Mathf.Clamp(val, min, max); } }
-        public float value { get => val; set => val = Mathf.Clamp(value, min, max); }
+        public float maxValue { get => max; set { max = value; val = Mathf.Clamp(val, 0f, max); } }
+        public float value { get => val; set => val = Mathf.Clamp(value, 0f, max); }
     }
 }

@@ -141,11 +141,9 @@ namespace UnityEngine
             objects.Remove(go);
         }
 
-        internal static Transform TransformOf(Object o) => o is GameObject g ? g.transform : ((Component)o).transform;
-
         // Cloning ////////////////////////////////////////////////////////////////////////////////
 
-        internal static Object Instantiate(Object original, Transform parent, Vector3? position)
+        internal static Object Instantiate(Object original)
         {
             GameObject source = original is GameObject g ? g : ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -156,10 +154,6 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component from && !(from is Transform))
                     CopyFields(from, (Component)pair.Value, map);
-            if (parent != null)
-                copy.transform.SetParent(parent, false);
-            if (position.HasValue)
-                copy.transform.position = position.Value;
             loading = wasLoading;
             if (!loading && copy.activeInHierarchy)
                 HierarchyActiveChanged(copy, true);
@@ -579,8 +573,6 @@ namespace UnityEngine
                 return go.name + " has no click handler";
             return null;
         }
-
-        public static void ApplicationPause(bool paused) => Engine.Broadcast("OnApplicationPause", paused);
 
         /// <summary>
         /// The application quits: OnApplicationQuit runs and the prefs are written.

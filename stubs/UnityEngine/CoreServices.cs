@@ -11,7 +11,6 @@ namespace UnityEngine
         static double scaledTime;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)scaledTime;
         internal static double timeAsDouble => scaledTime;
 
@@ -24,7 +23,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             deltaTime = step * timeScale;
             scaledTime += deltaTime;
             realtimeSinceStartup += step;
@@ -35,7 +33,6 @@ namespace UnityEngine
             scaledTime = 0;
             timeScale = 1f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
         }
@@ -45,7 +42,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -142,7 +138,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Values[key] = value.ToString();
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value.Replace('\n', ' ');
-        public static void DeleteKey(string key) => Values.Remove(key);
 
         public static void Save()
         {
@@ -157,8 +152,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Log.WriteLine(message);
-        public static void LogWarning(object message) => Host.Log.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Host.Log.WriteLine("Error: " + message);
     }
 
     /// <summary>

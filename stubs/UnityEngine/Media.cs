@@ -20,8 +20,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out bool v) && v;
-        public void SetTrigger(string name) { parameters[name] = true; }
     }
 
     public class AudioClip : Object
@@ -34,20 +32,13 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool isPlaying { get; private set; }
 
-        // Host observation: the last one-shot clip and how many one-shots were played.
-        public AudioClip lastOneShot;
-        public int oneShotCount;
-
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; oneShotCount++; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class ParticleSystem : Component

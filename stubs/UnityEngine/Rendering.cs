@@ -7,10 +7,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public int width { get; }
-        public int height { get; }
-
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
@@ -32,7 +29,6 @@ namespace UnityEngine
         }
 
         public static void SetGlobalFloat(int nameID, float value) { globalFloats[nameID] = value; }
-        public static float GetGlobalFloat(int nameID) => globalFloats.TryGetValue(nameID, out float v) ? v : 0f;
     }
 
     public class Material : Object
@@ -46,25 +42,9 @@ namespace UnityEngine
 
         public Material(Shader shader) { this.shader = shader; }
 
-        public Material(Material source)
-        {
-            name = source.name;
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            colours = new Dictionary<string, Color>(source.colours);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
-        }
-
         public void SetColor(string name, Color value)
         {
             if (name == "_Color") color = value; else colours[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            if (name == "_Color") return color;
-            return colours.TryGetValue(name, out Color c) ? c : Color.clear;
         }
 
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
