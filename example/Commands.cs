@@ -89,7 +89,7 @@ public static class Commands
         {
             Vector3 ball = scene.player.transform.position;
             Vector3 onScreen = scene.camera.WorldToScreenPoint(ball);
-            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "ball: x {0:0.00} (screen x {1:0}), z {2:0.0}", ball.x, onScreen.x, ball.z));
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "ball: x {0:0.00} (screen x {1:0}), y {2:0.00}, z {3:0.0}", ball.x, onScreen.x, ball.y, ball.z));
             foreach (LinearObjectMovement moving in UnityEngine.Object.FindObjectsOfType<LinearObjectMovement>()
                 .Where(m => m.transform.position.z > ball.z - 1f).OrderBy(m => m.transform.position.z))
             {

@@ -783,7 +783,7 @@ public class Scene
         restart.newHighscoreObj = Label("NewBest", restartObj.transform, "NEW BEST!").gameObject;
         restartObj.SetActive(false);
 
-        Button playAgain = Btn("PlayAgain", r, () => gameManager.StartCoroutine(gameManager.GameTransition(MenuStates.States.Game)));
+        Button playAgain = Btn("PlayAgain", r, menu.OnPlayBtnClick);
         Button share = Btn("RestartShare", r, menu.OnShareBtnClick);
         Button doubleCoins = Btn("DoubleCoins", r, menu.OnDoubleCoinsClick);
         menu.scoreAtReplay = scoreAtReplay;
