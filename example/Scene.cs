@@ -24,7 +24,6 @@ public class Scene
     public ObjectPooler pooler;
     public ObjectSpawner spawner;
     public UnlockBall unlockBall;
-    public CheckRemoveAds removeAds;
 
     // Shared pieces that several screens point at.
     GameObject eventSystem, loader, pauseBtn, pauseBtnCollider;
@@ -35,7 +34,7 @@ public class Scene
     CamShake camShake;
     Animation camAnim;
     CameraMovement camMovement;
-    Transform startPoint, targetPoint, coinTarget;
+    Transform startPoint, targetPoint;
     Score score;
     MainMenu menu;
     RainbowMode rainbowMode;
@@ -346,7 +345,8 @@ public class Scene
         shadow.AddComponent<Shadow>().playerTransform = t;
 
         camMovement.playerTransform = t;
-        coinTarget = Obj("CoinTarget", null, 3.75f, 12f, 10f).transform;
+        // Where the flying coins land.
+        Obj("CoinTarget", null, 3.75f, 12f, 10f);
 
         playerController.maxDistToBall = 1.5f;
         playerController.iosLerpTime = 0.0975f;
@@ -719,11 +719,10 @@ public class Scene
         // Remove ads is an event trigger, which CheckRemoveAds turns off once ads are removed.
         Image removeAdsImage = Img("RemoveAdsButton", buttons.transform);
         On(removeAdsImage.gameObject.AddComponent<EventTrigger>(), EventTriggerType.PointerClick, e => purchaser.BuyProduct());
-        removeAds = removeAdsImage.gameObject.AddComponent<CheckRemoveAds>();
+        removeAdsImage.gameObject.AddComponent<CheckRemoveAds>();
 
         menu.buttons = Array.ConvertAll(items, b => b.GetComponent<Image>());
         menuLoops = Array.ConvertAll(items, b => Loop(b.gameObject, false, true));
-        menu.gameManager = null;
         menu.btnClick = btnClick;
         menu.colourSwitchTime = 0.6f;
         GameObject tiles = Ui("MenuTiles", menuObj.transform);
