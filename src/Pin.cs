@@ -27,12 +27,7 @@ public class Pin : MonoBehaviour {
         startYpos = thisTransform.localPosition.y;
         startRotation = thisTransform.localRotation;
 
-        // Falls back to the default layer if the scene declares no "HitPin" layer.
         hitLayer = LayerMask.NameToLayer("HitPin");
-        if (hitLayer < 0)
-        {
-            hitLayer = 0;
-        }
 
         // Needs the player active when the pin is made, so its collision knows this pin.
         GameObject.Find("PlayerController").GetComponent<PlayerCollision>().UpdatePinComponents(this);

@@ -10,11 +10,6 @@ public class RandomTalking : MonoBehaviour {
 
     public void PlayRandomTalkingSFX()
     {
-        // Every passing object calls this from its LateUpdate, so an empty list must not throw.
-        if (clips.Length == 0)
-        {
-            return;
-        }
         source.PlayOneShot(clips[Random.Range(0, clips.Length)]);
     }
 
