@@ -93,7 +93,7 @@ public class CamShake : MonoBehaviour {
         {
             curIntensity -= decreaseAmount;
         }
-        else if (curIntensity < 0f)
+        else if (curIntensity <= 0f)
         {
             curIntensity = 0f;
             StopShake();

@@ -42,18 +42,18 @@ public class CameraMovement : MonoBehaviour
             // Right Camera
             if (playerTransform.position.x >= 1.15f)
             {
-                // The camera keeps its own y, so a lane change moves only x and z.
-                targetPos = new Vector3(camPositions[1].position.x, thisTransform.position.y, camPositions[1].position.z);
+                // The target keeps its resting y, so a lane change moves only x and z.
+                targetPos = new Vector3(camPositions[1].position.x, targetPos.y, camPositions[1].position.z);
             }
 
             // Left Camera
             else if (playerTransform.position.x <= -1.15f)
             {
-                targetPos = new Vector3(camPositions[2].position.x, thisTransform.position.y, camPositions[2].position.z);
+                targetPos = new Vector3(camPositions[2].position.x, targetPos.y, camPositions[2].position.z);
             }
             else // Mid camera
             {
-                targetPos = new Vector3(camPositions[0].position.x, thisTransform.position.y, camPositions[0].position.z);
+                targetPos = new Vector3(camPositions[0].position.x, targetPos.y, camPositions[0].position.z);
             }
 
             timer = 0;

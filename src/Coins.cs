@@ -63,6 +63,7 @@ public class Coins : MonoBehaviour
             tempCoins = 0;
         }
         PlayerPrefs.SetInt(unusedSessionCoinString, tempCoins);
+        sessionsCoins = tempCoins;
 
 
         coinText.text = coinAmount.ToString(); 

@@ -51,6 +51,7 @@ public class HeyZapManager : MonoBehaviour
         else
         {
             Destroy(this);
+            return;
         }
         HeyzapAds.Start("YOUR_PUBLISHER_ID", HeyzapAds.FLAG_NO_OPTIONS);
 

@@ -23,9 +23,11 @@ public class LerpUI : MonoBehaviour
 
     private void OnEnable()
     {
-        // Start and target are captured on enable; ResetPosition returns to this start.
+        // Start and target are captured and the timer restarts on enable; ResetPosition returns to
+        // this start.
         targetPos = targetRectTransform.position;
         initialPos = rectTransform.position;
+        timer = 0f;
     }
 
     private void Update()

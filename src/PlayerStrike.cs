@@ -73,6 +73,11 @@ public class PlayerStrike : MonoBehaviour {
         PlayerCollision.OnHitPin += CheckPinCount;
     }
 
+    void OnDestroy()
+    {
+        PlayerCollision.OnHitPin -= CheckPinCount;
+    }
+
     void Update()
     {
         comboTimer += Time.deltaTime;

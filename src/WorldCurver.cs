@@ -10,9 +10,13 @@ public class WorldCurver : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Sent only on enable, in edit mode too; later curveStrength changes apply on the next
-		// enable.
+		// Sent on enable and each frame, in edit mode too, so curveStrength changes apply at once.
 		m_CurveStrengthID = Shader.PropertyToID("_CurveStrength");
+		Shader.SetGlobalFloat(m_CurveStrengthID, curveStrength);
+	}
+
+	private void Update()
+	{
 		Shader.SetGlobalFloat(m_CurveStrengthID, curveStrength);
 	}
 }

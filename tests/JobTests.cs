@@ -139,6 +139,9 @@ public class JobTests
         Run(0.05f);
         Assert.True(scene.camera.transform.parent.position.y < 7.6f);
         Assert.NotEqual(Vector3.zero, scene.camera.transform.localPosition);
+        // The camera rises back to its resting height.
+        Run(1.5f);
+        Assert.Equal(7.75f, scene.camera.transform.parent.position.y, 2);
     }
 
     [Theory]
@@ -428,6 +431,8 @@ public class JobTests
         int best = Score.score, goal = ChallengesManager.instance.challengeGoal, progress = ChallengesManager.instance.challengeProgress;
         Host.Quit();
         Restart();
+        // Only the new scene's ball hears pin hits.
+        Assert.Single(PlayerCollision.OnHitPin.GetInvocationList());
         Assert.Equal(coins, Text("CoinText"));
         Assert.Equal(best, PlayerPrefs.GetInt("Highscore"));
         Assert.Equal("Ice", Obj("Ball").GetComponent<Renderer>().material.name);

@@ -172,6 +172,9 @@ public class RuleTests
     public void HeyZap_InterstitialTakesTheFirstReadyDeathTagAndACountPastFiveWraps()
     {
         Start();
+        // A second copy removes itself and leaves the ads to the first.
+        new GameObject("HeyZapCopy").AddComponent<HeyZapManager>();
+        Step();
         HeyZapManager.instance.ShowSomeAd(4);
         GameManager.lastDeathCount = 6;
         HeyZapManager.instance.ShowSomeAd(6);
@@ -201,7 +204,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void DecreaseCoins_SpendsAnUnlockAndClampsUnusedSessionCoinsAtZero()
+    public void DecreaseCoins_SpendsAnUnlockClampsUnusedSessionCoinsAtZeroAndLaterCoinsAddToWhatIsLeft()
     {
         Scene scene = Start(1, ("Coins", 2500), ("SeccionCoins", 300));
         scene.coins.DecreaseCoins();
@@ -210,6 +213,8 @@ public class RuleTests
         PlayerPrefs.SetInt("SeccionCoins", 1700);
         scene.coins.DecreaseCoins();
         Assert.Equal((500, 700), (PlayerPrefs.GetInt("Coins"), PlayerPrefs.GetInt("SeccionCoins")));
+        scene.coins.AddCoin(1);
+        Assert.Equal(800, PlayerPrefs.GetInt("SeccionCoins"));
     }
 
     [Fact]

@@ -49,7 +49,6 @@ public static class TestScene
         foreach ((string key, int value) in prefs)
             PlayerPrefs.SetInt(key, value);
         // Statics that outlive a scene in one process.
-        PlayerCollision.OnHitPin = null;
         GameManager.lastDeathCount = 0;
         RainbowMode.rainbowActive = false;
         Coins.sessionsCoins = 0;
