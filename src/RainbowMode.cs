@@ -51,9 +51,9 @@ public class RainbowMode : MonoBehaviour {
     string getNextColour = "GetNextColour";
     string spawnEffects = "SpawnEffects";
 
-    string colorA = "_Color";
-    string colorB = "_ColorA";
-    string colorC = "_ColorB";
+    string colorProperty = "_Color";
+    string colorAProperty = "_ColorA";
+    string colorBProperty = "_ColorB";
 
     public TileSequence strikeTilesAnim;
 
@@ -143,14 +143,14 @@ public class RainbowMode : MonoBehaviour {
 
         mainColor = nextColour;
 
-        bgMaterial.SetColor(colorA, mainColor);
-        bgMaterial.SetColor(colorB, mainColor);
+        bgMaterial.SetColor(colorProperty, mainColor);
+        bgMaterial.SetColor(colorAProperty, mainColor);
 
         nextParticleColour = speedParticleColours[0];
         // speedParticlesMaterial is shared rather than an instance, so this colour persists on it.
         // Awake and DeactivateRainbowMode restore startParticlesColour.
         speedParticlesMaterial.color = nextParticleColour;
-        bgMaterial.SetColor(colorC, nextParticleColour);
+        bgMaterial.SetColor(colorBProperty, nextParticleColour);
 
         // These names must match the methods. StopCoroutine by string only stops coroutines
         // started by string, which is why SpawnEffects is started this way.
@@ -229,14 +229,14 @@ public class RainbowMode : MonoBehaviour {
 
                 mainColor = Color.Lerp(mainColor, nextColour, decreaseTime);
             
-                bgMaterial.SetColor(colorA, mainColor);
-                bgMaterial.SetColor(colorB, mainColor);
+                bgMaterial.SetColor(colorProperty, mainColor);
+                bgMaterial.SetColor(colorAProperty, mainColor);
 
             
                 if(speedParticlesMaterial.color != nextParticleColour)
                 {
                     speedParticlesMaterial.color = Color.Lerp(speedParticlesMaterial.color, nextParticleColour, decreaseTime);
-                    bgMaterial.SetColor(colorC, speedParticlesMaterial.color);
+                    bgMaterial.SetColor(colorBProperty, speedParticlesMaterial.color);
                 }
 
             }
