@@ -9,9 +9,8 @@ public class ExtraObject : MonoBehaviour {
 
     private void OnEnable()
     {
-        // Bonus only appears from the milestone score on, and only when the difficulty level cast
-        // to int is 0.
-        if (Score.score >= milestoneScore && (int)DifficultyLevel.curLevel == 0)
+        // Bonus only appears from the milestone score on, and only at the Easy difficulty level.
+        if (Score.score >= milestoneScore && DifficultyLevel.curLevel == DifficultyLevel.Levels.Easy)
         {
             int x = UnityEngine.Random.Range(0, 100);
             // Range(0,100) gives 0..99, so probability is a percent; 0 never shows, 100 always.
