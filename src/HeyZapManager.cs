@@ -36,7 +36,7 @@ public class HeyZapManager : MonoBehaviour
     private string requestedPlacement = string.Empty;
     private bool needShowCrossPromotion;
     /// <summary>
-    /// True only while AddShow has muted the music, so AddHide undoes only what it changed.
+    /// True only while OnAdShow has muted the music, so OnAdHide undoes only what it changed.
     /// </summary>
     private bool musicMutedOnAds;
 
@@ -109,7 +109,7 @@ public class HeyZapManager : MonoBehaviour
             loader.SetActive(false);
     }
 
-    public void ShowSomeAd(int lvlNumber)
+    public void ShowSomeAd(int deathCount)
     {
         if (PlayerSettings.noAds)
         {
@@ -120,17 +120,17 @@ public class HeyZapManager : MonoBehaviour
         Debug.Log("try show ads");
 
 
-        deathTxt.text = lvlNumber.ToString();
+        deathTxt.text = deathCount.ToString();
 
         // Counts above 5 wrap to 0 and reset the stored count. Since 0 is divisible by every
         // divisor, a sixth death makes all five tags candidates.
-        if (lvlNumber > 5)
+        if (deathCount > 5)
         {
-            lvlNumber = 0;
+            deathCount = 0;
             GameManager.lastDeathCount = 0;
         }
 
-        List<string> tags = GetPlacementSuffics(lvlNumber);
+        List<string> tags = GetPlacementTags(deathCount);
 
 
         int i;
@@ -159,25 +159,25 @@ public class HeyZapManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Always includes OneDeathTag, then each tag whose number divides levelNumber. For example, 4
+    /// Always includes OneDeathTag, then each tag whose number divides deathCount. For example, 4
     /// gives One, Two, Four and 3 gives One, Three.
     /// </summary>
-    private List<string> GetPlacementSuffics(int levelNumber)
+    private List<string> GetPlacementTags(int deathCount)
     {
         var result = new List<string>();
 
         result.Add(OneDeathTag);
 
-        if (levelNumber % 2 == 0)
+        if (deathCount % 2 == 0)
             result.Add(TwoDeathTag);
 
-        if (levelNumber % 3 == 0)
+        if (deathCount % 3 == 0)
             result.Add(ThreeDeathTag);
 
-        if (levelNumber % 4 == 0)
+        if (deathCount % 4 == 0)
             result.Add(FourDeathTag);
 
-        if (levelNumber % 5 == 0)
+        if (deathCount % 5 == 0)
             result.Add(FiveDeathTag);
 
         return result;
@@ -204,15 +204,15 @@ public class HeyZapManager : MonoBehaviour
 
         // Interstitial events. Show and hide drive the pause and music state, and failures hide
         // the loader.
-        HZInterstitialAd.AdDisplayListener listener = delegate (string adState, string adTag)
+        HZInterstitialAd.AdDisplayListener interstitialListener = delegate (string adState, string adTag)
         {
             if (adState.Equals("show"))
             {
-                AddShow();
+                OnAdShow();
             }
             if (adState.Equals("hide"))
             {
-                AddHide();
+                OnAdHide();
             }
             if (adState.Equals("click"))
             {
@@ -247,7 +247,7 @@ public class HeyZapManager : MonoBehaviour
 
         // Rewarded events. The reward depends on requestedPlacement at the moment the result
         // arrives.
-        HZIncentivizedAd.AdDisplayListener listener1 = delegate (string adState, string adTag)
+        HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate (string adState, string adTag)
         {
             if (adState.Equals("incentivized_result_complete"))
             {
@@ -281,11 +281,11 @@ public class HeyZapManager : MonoBehaviour
             }
             if (adState.Equals("show"))
             {
-                AddShow();
+                OnAdShow();
             }
             if (adState.Equals("hide"))
             {
-                AddHide();
+                OnAdHide();
             }
             if (adState.Equals("click"))
             {
@@ -317,13 +317,13 @@ public class HeyZapManager : MonoBehaviour
             }
         };
 
-        HZInterstitialAd.SetDisplayListener(listener);
-        HZIncentivizedAd.SetDisplayListener(listener1);
+        HZInterstitialAd.SetDisplayListener(interstitialListener);
+        HZIncentivizedAd.SetDisplayListener(incentivizedListener);
     }
     /// <summary>
     /// Stops game time with timeScale 0 while the ad covers play.
     /// </summary>
-    void AddShow()
+    void OnAdShow()
     {
         isShowing = true;
         if (!PlayerSettings.instance.MusicMuted())
@@ -334,7 +334,7 @@ public class HeyZapManager : MonoBehaviour
         Time.timeScale = 0;
     }
 
-    void AddHide()
+    void OnAdHide()
     {
         isShowing = false;
 
