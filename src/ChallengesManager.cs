@@ -166,7 +166,7 @@ public class ChallengesManager : MonoBehaviour
         check.SetActive(true);
         yield return new WaitForSeconds(0.25f);
         rewardSystem.gameObject.SetActive(true);
-        rewardSystem.StartCoroutine(rewardSystem.InitilaiseRewardSlider());
+        rewardSystem.StartCoroutine(rewardSystem.InitialiseRewardSlider());
         yield return new WaitForSeconds(1f);
         completeBannerAnim.Play("CompleteChallengeOut");
         // Progress resets to 0 and the new challenge is saved only after the banner has started

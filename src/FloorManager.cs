@@ -50,7 +50,7 @@ public class FloorManager : MonoBehaviour {
         curParent.Translate(Vector3.forward * ObjectSpeed.objSpeed * Time.deltaTime);
         if (curParent.position.z <= offscreenPos)
         {
-            ShuffleSegements();
+            ShuffleSegments();
         }
     }
 
@@ -72,7 +72,7 @@ public class FloorManager : MonoBehaviour {
         }
     }
 
-    private void ShuffleSegements()
+    private void ShuffleSegments()
     {
         // The head has left the screen, so it is moved to the tail.
         floorSegments.RemoveFirst();

@@ -294,7 +294,7 @@ public class GameManager : MonoBehaviour
 		else
 		{
 			rewardSystem.gameObject.SetActive(true);
-			rewardSystem.StartCoroutine(rewardSystem.InitilaiseRewardSlider());
+			rewardSystem.StartCoroutine(rewardSystem.InitialiseRewardSlider());
 		}
 		// Enable the buttons loops
 		for(int i = 0; i < restartBtnLoops.Length; i++)

@@ -23,7 +23,7 @@ public class RewardSystem : MonoBehaviour {
     WaitForSeconds fillWait = new WaitForSeconds(0.5f);
     WaitForSeconds unlockWait = new WaitForSeconds(0.75f);
 
-    public IEnumerator InitilaiseRewardSlider()
+    public IEnumerator InitialiseRewardSlider()
     {
         // PlayerPrefs holds the unused coins left after the last spend.
         Coins.LoadUnusedSessionCoins();
